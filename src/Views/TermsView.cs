@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+namespace Views
+{
+    /// <summary>
+    /// Screen that shows the bundled terms page in a web view with its own back button.
+    /// </summary>
+    public class TermsView : View
+    {
+        private Button backButton;
+        private GameObject reminderView;
+        private GameObject jade;
+        private UniWebView webView;
+        public event UnityAction OnClose;
+        public TermsView()
+        {
+            jade = GameObject.Find("Jade");
+            backButton = GameObject.Find("btnTermsBack").GetComponent<Button>();
+            backButton.gameObject.SetActive(false);
+            backButton.onClick.AddListener(onBack);
+            reminderView = GameObject.Find("WebTerms");
+            reminderView.SetActive(false);
+            RectTransform rt = reminderView.GetComponent<RectTransform>();
+            webView = reminderView.GetComponentInChildren<UniWebView>();
+            if (webView != null)
+            {
+                webView.SetShowSpinnerWhenLoading(false);
+                // Fixed 150-pixel top inset, unlike the screen-relative one in PrivacyView.
+                webView.insets = new UniWebViewEdgeInsets(150, 0, 50, 0);
+                webView.SetTransparentBackground(true);
+                webView.OnReceivedMessage += webView_OnReceivedMessage;
+                webView.backButtonEnable = false;
+                webView.url = "file:///android_asset/terms.html";
+                webView.Load();
+            }
+        }
+
+        void webView_OnReceivedMessage(UniWebView webView, UniWebViewMessage message)
+        {
+            if (message.path == "contact")
+            {
+
+            }
+        }
+
+        public void Hide()
+        {
+            webView.Hide();
+            backButton.gameObject.SetActive(false);
+            reminderView.SetActive(false);
+        }
+        public void Show()
+        {
+            webView.Show();
+            backButton.gameObject.SetActive(true);
+            reminderView.SetActive(true);
+            jade.SetActive(false);
+        }
+        private void onBack()
+        {
+            // Hide runs before OnClose, and OnClose throws if nobody has subscribed.
+            this.Hide();
+            OnClose();
+        }
+    }
+}
