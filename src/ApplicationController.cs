@@ -237,6 +237,7 @@ public class ApplicationController : MonoBehaviour
                 
             interactiveController.Stop();
             _viewManager.HideAll();
+            errorView.Reset();
             transView.Show();
                 transView.SetTranscript(matchedQueries,spokenText);
                 // Cleared so a later signal with no matches goes to the error branch rather than
@@ -290,6 +291,7 @@ public class ApplicationController : MonoBehaviour
         {
             interactiveController.Stop();
             _viewManager.HideAll();
+            errorView.Reset();
             transView.Show();
             transView.SetTranscript(matchStatus, query);
         }

@@ -27,6 +27,7 @@ public class MenuController : MonoBehaviour
         menuChatWithJade = GameObject.Find("Chat").GetComponent<Button>();
         menuMedicines = GameObject.Find("Medicines").GetComponent<Button>();
         menuPrivacy = GameObject.Find("Privacy").GetComponent<Button>();
+        menuTerms = GameObject.Find("Terms").GetComponent<Button>();
         menuContact = GameObject.Find("ContactUs").GetComponent<Button>();
         menuClose = GameObject.Find("Close").GetComponent<Button>();
 
@@ -34,6 +35,7 @@ public class MenuController : MonoBehaviour
         menuChatWithJade.onClick.AddListener(onChatWithJade);
         menuMedicines.onClick.AddListener(onMedicines);
         menuPrivacy.onClick.AddListener(onPrivacy);
+        menuTerms.onClick.AddListener(onTerms);
         menuContact.onClick.AddListener(onContact);
         menuClose.onClick.AddListener(onMenuClose);
 

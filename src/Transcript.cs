@@ -41,6 +41,10 @@ public class SpeechToText
 {
     public static readonly int TRANSLATION_PERIOD = 5;
     public static readonly string ACCESS_GOOGLE_SPEECH_KEY = "YOUR_GOOGLE_SPEECH_API_KEY";
+    /// <summary>
+    /// The speech service's address; a host may point it elsewhere.
+    /// </summary>
+    public static string SPEECH_API_URL = "https://www.google.com/speech-api/v2/recognize";
 
     public delegate void TranscriptSuccess(List<Transcript> transcripts);
     public delegate void Error(int errorCode, string message);
@@ -80,7 +84,7 @@ public class SpeechToText
             ServicePointManager.ServerCertificateValidationCallback = RemoteCertificateValidationCallback;
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(
-                "https://www.google.com/speech-api/v2/recognize?output=json&lang=en-us&key=" + ACCESS_GOOGLE_SPEECH_KEY);
+                SPEECH_API_URL + "?output=json&lang=en-us&key=" + ACCESS_GOOGLE_SPEECH_KEY);
             request.Credentials = CredentialCache.DefaultCredentials;
             request.ProtocolVersion = HttpVersion.Version11;
             request.Method = "POST";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace SentenceSelector
@@ -159,9 +160,8 @@ namespace SentenceSelector
                     if (!AlternateWords.ContainsKey(words[i].Trim()))
                     {
                         Debug.Log("Replacing word '" + words[i] + "' with '" + result.MatchedWord[0] + "'");
-                        // string.Replace swaps every occurrence, including inside longer words,
-                        // e.g. replacing "in" also changes "login".
-                        str = str.Replace(words[i].Trim(), result.MatchedWord[0]);
+                        // Whole words only, so replacing "in" leaves "login" as it is.
+                        str = ReplaceWords(str, words[i].Trim(), result.MatchedWord[0]);
                     }
                 }
 				else if (result.Status == MatchStatus.MoreMatches)
@@ -192,7 +192,7 @@ namespace SentenceSelector
 
 							Debug.Log("Replacing word '" + fullword + "' with '" + result.MatchedWord[0] + "'");
 
-							str = str.Replace(fullword.Trim(), word); 
+							str = ReplaceWords(str, fullword.Trim(), word);
 
                             // Skips the words just consumed by the multi-word synonym so they are
                             // not matched again.
@@ -207,13 +207,18 @@ namespace SentenceSelector
                 {
                     Debug.Log("Replacing word '" + words[i] + "' with ''");
 
-                    str = str.Replace(words[i].Trim(), string.Empty);
+                    str = ReplaceWords(str, words[i].Trim(), string.Empty);
                 }
 
 			}
 
             result.Result = str;
 			return result;
+		}
+
+		private static string ReplaceWords(string str, string words, string replacement)
+		{
+			return Regex.Replace(str, "(?<=^| )" + Regex.Escape(words) + "(?= |$)", replacement);
 		}
 
 		/// <summary>

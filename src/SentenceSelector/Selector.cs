@@ -377,9 +377,10 @@ namespace SentenceSelector
                                     int pendistance = DamerauLevenshteinDistance(new List<char>(qw.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray(), 
                                         new List<char>(keyword.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray(), int.MaxValue);
                                     
-                                    // Exact match, or a distance over 80% of the longer length,
-                                    // e.g. "log" in "logs" gives 1/4 = 25%, not a match.
-                                    if (pendistance == 0 || (((double)pendistance/Math.Max(qw.Length, keyword.Length)) * 100)>80)
+                                    // Exact match, or a similarity over 80%: a distance under 20% of
+                                    // the longer length, e.g. "symptom" in "symptoms" gives 1/8 =
+                                    // 12.5%, a match, and "log" in "logs" gives 1/4 = 25%, not one.
+                                    if (pendistance == 0 || (((double)pendistance/Math.Max(qw.Length, keyword.Length)) * 100)<20)
                                     {
                                         matchWord[keyword] = 1;
                                         return true;

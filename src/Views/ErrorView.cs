@@ -40,8 +40,8 @@ namespace Views
             }
             else
             {
-                // The upper bound is exclusive, so only the first two messages are picked here.
-                ranRes = UnityEngine.Random.Range(0, 2);
+                // The upper bound is exclusive, so one of the first three messages is picked here.
+                ranRes = UnityEngine.Random.Range(0, 3);
             }
             
             ErrorText.text = errorMessages[ranRes];

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using CuteCodecs;
 using Assets.Transcript;
 using SentenceSelector;
 using RogoDigital.Lipsync;

@@ -1,0 +1,10 @@
+namespace SentenceSelector
+{
+    public enum MatchStatus
+    {
+        NoMatch,
+        Matched,
+        MoreMatches,
+        PartialMatch
+    }
+}
