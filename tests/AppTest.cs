@@ -59,7 +59,7 @@ public abstract class AppTest : IDisposable
         return SentenceSelector.DataManager.GetFAQList().faqs.Find(f => f.QID == qid).Answer;
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Console.SetOut(console);
         if (Directory.Exists(Application.persistentDataPath))
