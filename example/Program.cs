@@ -46,7 +46,8 @@ public static class Example
         {
             Stopwatch frame = Stopwatch.StartNew();
             Frame();
-            while (lines.TryTake(out string line))
+            // One action a frame, as Unity takes input between frames.
+            if (lines.TryTake(out string line))
             {
                 if (Console.IsInputRedirected)
                 {
