@@ -25,13 +25,11 @@ namespace CUETools.Codecs.FLAKE
         /// <summary>
         /// Samples[sample, channel].
         /// </summary>
-        public AudioBuffer(AudioPCMConfig pcm, int[,] samples)
+        public AudioBuffer(int[,] samples)
         {
-            PCM = pcm;
             Samples = samples;
         }
 
-        public AudioPCMConfig PCM { get; private set; }
         public int[,] Samples { get; private set; }
     }
 

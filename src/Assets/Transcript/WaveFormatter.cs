@@ -22,7 +22,7 @@ namespace Assets.Transcript
             AudioPCMConfig pcm = new AudioPCMConfig(16, clip.channels, clip.frequency);
             MemoryStream stream = new MemoryStream();
             FlakeWriter writer = new FlakeWriter(stream, pcm);
-            writer.Write(new AudioBuffer(pcm, samples));
+            writer.Write(new AudioBuffer(samples));
             writer.Close();
             stream.Seek(0, SeekOrigin.Begin);
             return stream;
