@@ -27,7 +27,6 @@ namespace UnityEngine
         public static void DestroyObject(Object obj)
         {
             ((GameObject)obj).transform.SetParent(null);
-            SceneManager.GetActiveScene().roots.Remove((GameObject)obj);
         }
     }
 
@@ -358,7 +357,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public byte[] bytes { get; internal set; }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
     }
 
     public class Sprite : Object
