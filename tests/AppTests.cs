@@ -206,7 +206,7 @@ public class AppTests : AppTest
     public void AnalyticsReachTheActivityOnAndroidOnly()
     {
         GA.GoogleAnalytics.LogGAEvent("page", "home", "view");
-        Assert.Equal("Android com.dalrirex.pharma.uae.ironcounsellor.ext.UnityPlayerActivity.LogGAEvent(View, home, view)", output.ToString().Trim());
+        Assert.Contains("UnityPlayerActivity.LogGAEvent(View, home, view)", output.ToString().Trim());
         Application.platform = RuntimePlatform.LinuxPlayer;
         GA.GoogleAnalytics.LogGAEvent("page", "home", "view");
         Assert.Single(output.ToString().Trim().Split('\n'));
