@@ -6,19 +6,13 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
+/// <summary>
+/// The page's margins, for the renderer, which isn't here.
+/// </summary>
 public struct UniWebViewEdgeInsets
 {
-    public int top;
-    public int left;
-    public int bottom;
-    public int right;
-
     public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight)
     {
-        top = aTop;
-        left = aLeft;
-        bottom = aBottom;
-        right = aRight;
     }
 }
 
