@@ -76,18 +76,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Depth first, this object first.
+        /// Depth first, this object first; as in Unity, objects that are not active in the
+        /// hierarchy are passed over unless includeInactive.
         /// </summary>
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            T found = GetComponent<T>();
+            T found = includeInactive || activeInHierarchy ? GetComponent<T>() : default(T);
             foreach (Transform child in transform.children)
             {
                 if (found != null)
                 {
                     break;
                 }
-                found = child.gameObject.GetComponentInChildren<T>();
+                found = child.gameObject.GetComponentInChildren<T>(includeInactive);
             }
             return found;
         }
@@ -169,9 +170,9 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            return gameObject.GetComponentInChildren<T>();
+            return gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
         internal virtual Component CloneFor(GameObject owner)

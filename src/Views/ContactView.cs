@@ -22,7 +22,7 @@ namespace Views
             // Starts hidden; Show is what brings it up.
             reminderView.SetActive(false);
             RectTransform rt = reminderView.GetComponent<RectTransform>();
-            webView = reminderView.GetComponentInChildren<UniWebView>();
+            webView = reminderView.GetComponentInChildren<UniWebView>(true);
             if (webView != null)
             {
                 webView.SetShowSpinnerWhenLoading(false);

@@ -22,7 +22,7 @@ namespace Views
             reminderView = GameObject.Find("WebTerms");
             reminderView.SetActive(false);
             RectTransform rt = reminderView.GetComponent<RectTransform>();
-            webView = reminderView.GetComponentInChildren<UniWebView>();
+            webView = reminderView.GetComponentInChildren<UniWebView>(true);
             if (webView != null)
             {
                 webView.SetShowSpinnerWhenLoading(false);

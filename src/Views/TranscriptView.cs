@@ -210,7 +210,7 @@ namespace Views
                     btn.onClick.AddListener(OnOptionSelected);
                     optionButtonList.Add(btn);
                     option.name = report.QID;
-                    option.GetComponentInChildren<Text>().text = report.Question;
+                    option.GetComponentInChildren<Text>(true).text = report.Question;
                     // Prototypes are created under the same list that DeleteChild clears.
                     option.gameObject.transform.parent = questionListView.transform;
                     option.gameObject.SetActive(true);
@@ -239,8 +239,8 @@ namespace Views
                 var option = GameObject.Instantiate(questionHeaderPrototype.gameObject);
                 // Headers are named "H" so they cannot match a question id.
                 option.name = "H";
-                option.GetComponentInChildren<Text>().text = reports[heading][0].Heading;
-                option.GetComponentInChildren<Text>().GetComponent<RectTransform>().sizeDelta = new Vector2(555, 30);
+                option.GetComponentInChildren<Text>(true).text = reports[heading][0].Heading;
+                option.GetComponentInChildren<Text>(true).GetComponent<RectTransform>().sizeDelta = new Vector2(555, 30);
                 option.gameObject.transform.SetParent( questionListView.transform);
                 option.gameObject.SetActive(true);
                 option.transform.localScale = new Vector3(1, 1, 1);
@@ -253,7 +253,7 @@ namespace Views
                     optionButtonList.Add(btn);
                     option.name = faq.QID;
                     // Only the first wording of each help question is shown.
-                    option.GetComponentInChildren<Text>().text = faq.Questions[0];
+                    option.GetComponentInChildren<Text>(true).text = faq.Questions[0];
                     option.gameObject.transform.parent = questionListView.transform;
                     option.gameObject.SetActive(true);
                     option.transform.localScale = new Vector3(1, 1, 1);
