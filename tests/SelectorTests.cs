@@ -42,6 +42,8 @@ public class SelectorTests
         Assert.Equal(" think  have iron overload", words.FindMatchingSentence("i think i have iron overload", true).Result);
         Assert.Equal("venesection and blood lettings", words.FindMatchingSentence("blood letting and blood lettings", false).Result);
         Assert.Equal("symptoms of iron", words.FindMatchingSentence("signs of iron", false).Result);
+        Assert.Equal("is oatmeal a food", words.FindMatchingSentence("is oatmeal a meal", false).Result);
+        Assert.Equal("is haemochromatosis inherited", words.FindMatchingSentence("is iron storage disease inherited", false).Result);
     }
 
     [Fact]

@@ -199,7 +199,7 @@ namespace SentenceSelector
                             i = (i + j);
 
                         }
-                    } while (result.Status == MatchStatus.Matched && c < words.Length);
+                    } while (result.Status == MatchStatus.MoreMatches && c < words.Length);
 
                     fullword = string.Empty;
 				}
