@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using SentenceSelector;
 using Xunit;
 
@@ -55,5 +58,30 @@ public class SelectorTests
         Assert.False(selector.CheckLevelKeywords("inflammation", new[] { "inflammation" }, new List<string> { "in" }, matched));
         Assert.False(selector.CheckLevelKeywords("foods", new[] { "foods" }, new List<string> { "food" }, matched));
         Assert.Equal(new[] { "symptom" }, matched.Keys);
+    }
+
+    [Fact]
+    public void FilterKeepsOnlyQuestionsThatEveryWordReaches()
+    {
+        Selector selector = Selector.Instance();
+        Assert.Equal(new[] { "Q5" }, selector.FilterQueries("venesection iron").Reports.Select(r => r.QID));
+        Assert.Empty(selector.FilterQueries("venesection chelation").Reports);
+    }
+
+    [Fact]
+    public void WithoutTheSynonymFileQuestionsAreStillAnswered()
+    {
+        string synonyms = Path.Combine(AppContext.BaseDirectory, "Resources", "alternatewords.txt");
+        string away = Path.Combine(AppContext.BaseDirectory, "alternatewords.away");
+        File.Move(synonyms, away);
+        try
+        {
+            Selector selector = (Selector)Activator.CreateInstance(typeof(Selector), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { string.Empty }, null);
+            Assert.Equal(new[] { "Q1" }, selector.FindMatchingQuestion("What is iron overload?").Reports.Select(r => r.QID));
+        }
+        finally
+        {
+            File.Move(away, synonyms);
+        }
     }
 }

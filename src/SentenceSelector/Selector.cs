@@ -325,7 +325,7 @@ namespace SentenceSelector
 					if (matched[id] < counter)
 					{
 						matched.Remove(id);
-						MatchReport report = result.Reports.Find(x => x.QID == id);
+						MatchReport report = result.Reports.Find(x => x.QID == id.Split(new char[] { '_' })[0]);
                         if(report != null)
                         {
                             result.Reports.Remove(report);
@@ -343,6 +343,10 @@ namespace SentenceSelector
                         }
                     }
 				}
+
+				// A question that this word did not reach falls behind the counter as well.
+				List<string> reached = headtrie.GetQuestionIDList().ConvertAll(id => id.Split(new char[] { '_' })[0]);
+				result.Reports.RemoveAll(x => !reached.Contains(x.QID));
 			}
 			return result;
         }
@@ -559,9 +563,9 @@ namespace SentenceSelector
                             // Similarity is (length - distance) / length, e.g. distance 2 on a
                             // 10-character question gives 0.8.
                             double similaritywithquestion = Math.Abs(((qs.Length - matched[id].SentenceMatch) * 1.0) / (qs.Length));
-                            // Uses the pre-synonym query length, which may differ from the text
-                            // the distance was measured on.
-                            double similaritywithquery = Math.Abs(((query.Length - matched[id].SentenceMatch) * 1.0) / (query.Length));
+                            // Uses the length of the text the distance was measured on, after
+                            // synonym replacement.
+                            double similaritywithquery = Math.Abs(((data.Length - matched[id].SentenceMatch) * 1.0) / (data.Length));
 
                             if (matched[id].SentenceMatch == int.MaxValue)
                             {
@@ -693,9 +697,8 @@ namespace SentenceSelector
 
 					foreach (string qword in qwords)
 					{
-						// Throws if the synonym file failed to load, since _alternateWords is then
-						// null.
-						this._alternateWords.AddMasterWord(qword, string.Empty);
+						// Skipped where the synonym file failed to load and _alternateWords is null.
+						this._alternateWords?.AddMasterWord(qword, string.Empty);
 					}
 				}
 
@@ -705,7 +708,7 @@ namespace SentenceSelector
 
                     foreach (string qword in qwords)
                     {
-                        this._alternateWords.AddMasterWord(qword.Trim(), string.Empty);
+                        this._alternateWords?.AddMasterWord(qword.Trim(), string.Empty);
                     }
                 }
 
@@ -714,7 +717,7 @@ namespace SentenceSelector
                     string[] qwords = level2.Trim().Split(new char[] { ' ' });
                     foreach (string qword in qwords)
                     {
-                        this._alternateWords.AddMasterWord(qword.Trim(), string.Empty);
+                        this._alternateWords?.AddMasterWord(qword.Trim(), string.Empty);
                     }
                 }
 
@@ -723,7 +726,7 @@ namespace SentenceSelector
                     string[] qwords = level3.Trim().Split(new char[] { ' ' });
                     foreach (string qword in qwords)
                     {
-                        this._alternateWords.AddMasterWord(qword.Trim(), string.Empty);
+                        this._alternateWords?.AddMasterWord(qword.Trim(), string.Empty);
                     }
                 }
 			}
