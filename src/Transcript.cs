@@ -95,11 +95,14 @@ public class SpeechToText
 
             Stream stream = request.GetRequestStream();
             stream.Write(byteArray, 0, byteArray.Length); //write bytearry to httprequest
+            stream.Close();
             request.ServicePoint.Expect100Continue = false;
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             //get response stream 
             StreamReader responseStream = new StreamReader(response.GetResponseStream());
             string rawResponse = responseStream.ReadToEnd();
+            responseStream.Close();
+            response.Close();
             // Each non-empty line is parsed as its own JSON object; alternatives from all lines go
             // into one list, in order.
             string[] lines = rawResponse.Split('\n');
@@ -136,6 +139,7 @@ public class SpeechToText
         }
         catch (Exception e)
         {
+            (audio as Stream)?.Close();
             OnTranscriptFailed(1, e.Message);
             return;
         }
