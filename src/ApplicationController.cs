@@ -220,13 +220,18 @@ public class ApplicationController : MonoBehaviour
     void interactiveController_OnSpeechRecognized(List<SentenceSelector.MatchReport> list, string spokenText)
     {
         matchedQueries = list;
-        waitEvent.Set();
         this.spokenText = spokenText;
+        waitEvent.Set();
     }
     void Update()
     {
         // A result is used only if it arrives before the translating time limit. After that limit,
-        // the branch further down shows the error view instead.
+        // the branch further down shows the error view instead, and a late result is dropped so
+        // that the next recording does not show it.
+        if (recordView.IsTranslatingElapsed)
+        {
+            waitEvent.Reset();
+        }
         if (waitEvent.WaitOne(10) && !recordView.IsTranslatingElapsed)
         {
             recordView.IsTranslating = false;

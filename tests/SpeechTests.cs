@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Assets.Transcript;
 using UnityEngine;
 using Xunit;
@@ -98,15 +100,44 @@ public class SpeechTests : AppTest
     }
 
     [Fact]
-    public void NothingRecognisedInTimeEndsOnTheErrorView()
+    public void NothingRecognisedInTimeEndsOnTheErrorViewAndTheLateResultIsDropped()
     {
-        Start();
-        Act("tap btnMic");
-        Example.Wait(5.5);
-        Assert.Equal("Translating...", TextOf("RecordingStatus"));
-        Example.Wait(5.5);
-        Assert.True(Shown("ErrorView"));
-        Assert.False(Shown("RecordingView"));
+        // In place of the server, a speech service that answers six seconds after each question.
+        server.Kill();
+        server.WaitForExit();
+        HttpListener late = new HttpListener();
+        late.Prefixes.Add(SpeechToText.SPEECH_API_URL.Replace("speech-api/v2/recognize", string.Empty));
+        late.Start();
+        Task.Run(async () =>
+        {
+            while (late.IsListening)
+            {
+                HttpListenerContext call = await late.GetContextAsync();
+                await Task.Delay(6000);
+                byte[] reply = Encoding.UTF8.GetBytes("{\"result\":[{\"alternative\":[{\"transcript\":\"what is iron overload\",\"confidence\":0.9}],\"final\":true}]}\n");
+                call.Response.OutputStream.Write(reply, 0, reply.Length);
+                call.Response.Close();
+            }
+        });
+        try
+        {
+            Start();
+            Act("tap btnMic");
+            Example.Wait(5.5);
+            Assert.Equal("Translating...", TextOf("RecordingStatus"));
+            Example.Wait(5.5);
+            Assert.True(Shown("ErrorView"));
+            Assert.False(Shown("RecordingView"));
+            Example.Wait(5.5);
+            Act("tap btnMic");
+            Example.Wait(6);
+            Assert.False(Shown("Description"));
+            Assert.Equal("Translating...", TextOf("RecordingStatus"));
+        }
+        finally
+        {
+            late.Close();
+        }
     }
 
     [Theory]
