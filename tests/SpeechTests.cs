@@ -102,7 +102,8 @@ public class SpeechTests : AppTest
     [Fact]
     public void NothingRecognisedInTimeEndsOnTheErrorViewAndTheLateResultIsDropped()
     {
-        // In place of the server, a speech service that answers six seconds after each question.
+        // In place of the server, a speech service that answers the first question six seconds
+        // late.
         server.Kill();
         server.WaitForExit();
         HttpListener late = new HttpListener();
@@ -110,14 +111,11 @@ public class SpeechTests : AppTest
         late.Start();
         Task.Run(async () =>
         {
-            while (late.IsListening)
-            {
-                HttpListenerContext call = await late.GetContextAsync();
-                await Task.Delay(6000);
-                byte[] reply = Encoding.UTF8.GetBytes("{\"result\":[{\"alternative\":[{\"transcript\":\"what is iron overload\",\"confidence\":0.9}],\"final\":true}]}\n");
-                call.Response.OutputStream.Write(reply, 0, reply.Length);
-                call.Response.Close();
-            }
+            HttpListenerContext call = await late.GetContextAsync();
+            await Task.Delay(6000);
+            byte[] reply = Encoding.UTF8.GetBytes("{\"result\":[{\"alternative\":[{\"transcript\":\"what is iron overload\",\"confidence\":0.9}],\"final\":true}]}\n");
+            call.Response.OutputStream.Write(reply, 0, reply.Length);
+            call.Response.Close();
         });
         try
         {
