@@ -10,7 +10,7 @@ namespace Views
     public class ContactView : View
     {
         private Button backButton;
-        private GameObject reminderView;
+        private GameObject contactView;
         private GameObject jade;
         private UniWebView webView;
         public event UnityAction OnClose;
@@ -18,11 +18,11 @@ namespace Views
         public ContactView()
         {
             jade = GameObject.Find("Jade");
-            reminderView = GameObject.Find("WebContact");          
+            contactView = GameObject.Find("WebContact");          
             // Starts hidden; Show is what brings it up.
-            reminderView.SetActive(false);
-            RectTransform rt = reminderView.GetComponent<RectTransform>();
-            webView = reminderView.GetComponentInChildren<UniWebView>(true);
+            contactView.SetActive(false);
+            RectTransform rt = contactView.GetComponent<RectTransform>();
+            webView = contactView.GetComponentInChildren<UniWebView>(true);
             if (webView != null)
             {
                 webView.SetShowSpinnerWhenLoading(false);
@@ -49,12 +49,12 @@ namespace Views
         public void Hide()
         {
             webView.Hide();
-            reminderView.SetActive(false);
+            contactView.SetActive(false);
         }
         public void Show()
         {
             webView.Show();
-            reminderView.SetActive(true);
+            contactView.SetActive(true);
             jade.SetActive(false);
         }
     }

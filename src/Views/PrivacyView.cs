@@ -9,7 +9,7 @@ namespace Views
     public class PrivacyView : View
     {
         private Button backButton;
-        private GameObject reminderView;
+        private GameObject privacyView;
         private GameObject jade;
         private UniWebView webView;
         public event UnityAction OnClose;
@@ -19,10 +19,10 @@ namespace Views
             backButton = GameObject.Find("btnPrivacyBack").GetComponent<Button>();
             backButton.gameObject.SetActive(false);
             backButton.onClick.AddListener(onBack);
-            reminderView = GameObject.Find("WebPrivacy");
-            reminderView.SetActive(false);
-            RectTransform rt = reminderView.GetComponent<RectTransform>();
-            webView = reminderView.GetComponentInChildren<UniWebView>(true);
+            privacyView = GameObject.Find("WebPrivacy");
+            privacyView.SetActive(false);
+            RectTransform rt = privacyView.GetComponent<RectTransform>();
+            webView = privacyView.GetComponentInChildren<UniWebView>(true);
             if (webView != null)
             {
                 webView.SetShowSpinnerWhenLoading(false);
@@ -52,13 +52,13 @@ namespace Views
         {
             webView.Hide();
             backButton.gameObject.SetActive(false);
-            reminderView.SetActive(false);
+            privacyView.SetActive(false);
         }
         public void Show()
         {
             webView.Show();
             backButton.gameObject.SetActive(true);
-            reminderView.SetActive(true);
+            privacyView.SetActive(true);
             jade.SetActive(false);
         }
         private void onBack()

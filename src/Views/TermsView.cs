@@ -9,7 +9,7 @@ namespace Views
     public class TermsView : View
     {
         private Button backButton;
-        private GameObject reminderView;
+        private GameObject termsView;
         private GameObject jade;
         private UniWebView webView;
         public event UnityAction OnClose;
@@ -19,10 +19,10 @@ namespace Views
             backButton = GameObject.Find("btnTermsBack").GetComponent<Button>();
             backButton.gameObject.SetActive(false);
             backButton.onClick.AddListener(onBack);
-            reminderView = GameObject.Find("WebTerms");
-            reminderView.SetActive(false);
-            RectTransform rt = reminderView.GetComponent<RectTransform>();
-            webView = reminderView.GetComponentInChildren<UniWebView>(true);
+            termsView = GameObject.Find("WebTerms");
+            termsView.SetActive(false);
+            RectTransform rt = termsView.GetComponent<RectTransform>();
+            webView = termsView.GetComponentInChildren<UniWebView>(true);
             if (webView != null)
             {
                 webView.SetShowSpinnerWhenLoading(false);
@@ -48,13 +48,13 @@ namespace Views
         {
             webView.Hide();
             backButton.gameObject.SetActive(false);
-            reminderView.SetActive(false);
+            termsView.SetActive(false);
         }
         public void Show()
         {
             webView.Show();
             backButton.gameObject.SetActive(true);
-            reminderView.SetActive(true);
+            termsView.SetActive(true);
             jade.SetActive(false);
         }
         private void onBack()
