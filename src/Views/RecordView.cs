@@ -17,11 +17,11 @@ namespace Views
         private DateTime RecordingTimeStarted;
         private DateTime TranslationTimeStarted;
         private AudioSource micState;
-        Image RecordingWageImage;
+        Image RecordingWaveImage;
         float imageid = 1;
         public RecordView()
         {
-            RecordingWageImage = GameObject.Find("wave").GetComponent<Image>();
+            RecordingWaveImage = GameObject.Find("wave").GetComponent<Image>();
             RecordingView = GameObject.Find("RecordingView");
             micState = RecordingView.GetComponent<AudioSource>();
             RecordingStatus = GameObject.Find("RecordingStatus").GetComponent<Text>();
@@ -68,7 +68,7 @@ namespace Views
         {
             // Picks the frame by the integer part of imageid, so early frames repeat across
             // several calls.
-            RecordingWageImage.sprite = Resources.Load<Sprite>("wave/mic_wave_"+ (int)imageid);
+            RecordingWaveImage.sprite = Resources.Load<Sprite>("wave/mic_wave_"+ (int)imageid);
             // Grows by 3% per call, e.g. 1 to about 1.03 to about 1.06, so the wave speeds up
             // through the frames.
             imageid = imageid * speed;
