@@ -31,22 +31,22 @@ namespace Views
 
         public void Show()
         {
-            int ranRes = -1;
+            int messageIndex = -1;
             if (IsSecondTime)
             {
                 // Every second failure in a row uses the fourth message, which points the user to
                 // the keyboard.
-                ranRes = ranRes = 3;
+                messageIndex = 3;
             }
             else
             {
                 // The upper bound is exclusive, so one of the first three messages is picked here.
-                ranRes = UnityEngine.Random.Range(0, 3);
+                messageIndex = UnityEngine.Random.Range(0, 3);
             }
             
-            ErrorText.text = errorMessages[ranRes];
+            ErrorText.text = errorMessages[messageIndex];
             // Clip names are one-based: message index 0 plays "audio/sorry1".
-            LipSyncData lipdata = Resources.Load<LipSyncData>("audio/sorry" + (ranRes + 1));
+            LipSyncData lipdata = Resources.Load<LipSyncData>("audio/sorry" + (messageIndex + 1));
             lipsync.Play(lipdata);
             ErrorImg.gameObject.SetActive(true);
             timeStarted = DateTime.Now;
