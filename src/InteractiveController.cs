@@ -7,9 +7,9 @@ using SentenceSelector;
 
 public class InteractiveController
 {
-    public delegate void name(List<MatchReport> matchedQuestions, string spokenText);
+    public delegate void SpeechRecognized(List<MatchReport> matchedQuestions, string spokenText);
     [HideInInspector]
-    public event name OnSpeechRecognized;
+    public event SpeechRecognized OnSpeechRecognized;
 
     SentenceSelector.Selector selector;
 
