@@ -28,7 +28,7 @@ namespace Views
                 webView.SetShowSpinnerWhenLoading(false);
                 // Leaves the top tenth of the screen above the page, e.g. 192 pixels on a
                 // 1920-pixel-high screen.
-                int top = (int)((Screen.height * 10)/100);
+                int top = (Screen.height * 10)/100;
                 Debug.Log("Screen Height : " + Screen.height);
                 // The 50-pixel bottom inset keeps the page off the bottom edge.
                 webView.insets = new UniWebViewEdgeInsets(top, 0, 50, 0);

@@ -30,7 +30,7 @@ namespace Views
                 if (webView != null)
                 {
                     webView.SetShowSpinnerWhenLoading(false);
-                    int top = (int)((Screen.height * 10) / 100);
+                    int top = (Screen.height * 10) / 100;
                     Debug.Log("Screen height : " + Screen.height + " , calculated top : " + top);
                     webView.insets = new UniWebViewEdgeInsets(top, 0, 50, 0);
                     webView.SetTransparentBackground(true);
