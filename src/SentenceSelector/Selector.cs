@@ -378,13 +378,13 @@ namespace SentenceSelector
                             {
                                 if (qw.StartsWith(keyword))
                                 {
-                                    int pendistance = DamerauLevenshteinDistance(new List<char>(qw.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray(), 
+                                    int distance = DamerauLevenshteinDistance(new List<char>(qw.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray(), 
                                         new List<char>(keyword.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray(), int.MaxValue);
                                     
                                     // Exact match, or a similarity over 80%: a distance under 20% of
                                     // the longer length, e.g. "symptom" in "symptoms" gives 1/8 =
                                     // 12.5%, a match, and "log" in "logs" gives 1/4 = 25%, not one.
-                                    if (pendistance == 0 || (((double)pendistance/Math.Max(qw.Length, keyword.Length)) * 100)<20)
+                                    if (distance == 0 || (((double)distance/Math.Max(qw.Length, keyword.Length)) * 100)<20)
                                     {
                                         matchWord[keyword] = 1;
                                         return true;
@@ -411,13 +411,13 @@ namespace SentenceSelector
 
             try
             {
-                AlternateMatchResult alzResult = null;
+                AlternateMatchResult alternateResult = null;
                 try
                 {
                     Debug.Log("Actual query '" + query);
                     if (this._alternateWords != null)
                     {
-                        alzResult = this._alternateWords.FindMatchingSentence(query, true);
+                        alternateResult = this._alternateWords.FindMatchingSentence(query, true);
                     }
                 }
                 catch(Exception)
@@ -427,7 +427,7 @@ namespace SentenceSelector
 
                 // Falls back to the normalised query when synonyms are unavailable or replacement
                 // throws.
-                string data = alzResult != null ? alzResult.Result : query;
+                string data = alternateResult != null ? alternateResult.Result : query;
                 Debug.Log("Modified query '" + data);
                 int[] nquery = new List<char>(data.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray();
                 Dictionary<string, MatchRank> matched = new Dictionary<string, MatchRank>();
@@ -525,14 +525,14 @@ namespace SentenceSelector
 
 
 
-                        Dictionary<string, int> levelkeywords = new Dictionary<string, int>();
+                        Dictionary<string, int> level1keywords = new Dictionary<string, int>();
                         Dictionary<string, int> level2keywords = new Dictionary<string, int>();
                         Dictionary<string, int> level3keywords = new Dictionary<string, int>();
 
                         // Context scores are kept on the rank but never added to score.
                         CheckLevelKeywords(data, querywords, _context.Level3, level3keywords);
                         CheckLevelKeywords(data, querywords, _context.Level2, level2keywords);
-                        CheckLevelKeywords(data, querywords, _context.Level1, levelkeywords);
+                        CheckLevelKeywords(data, querywords, _context.Level1, level1keywords);
 
                         if (level3keywords.Count > 0)
                         {
@@ -544,7 +544,7 @@ namespace SentenceSelector
                             matched[id].ContextScore += 17;
                         }
 
-                        if (levelkeywords.Count > 0)
+                        if (level1keywords.Count > 0)
                         {
                             matched[id].ContextScore += 35;
                         }
@@ -555,10 +555,10 @@ namespace SentenceSelector
                             string qs = Selector.Replace(q);
                             int localscore = 0;
 
-                            int[] nq1query = new List<char>(qs.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray();
+                            int[] nquestion = new List<char>(qs.ToCharArray()).ConvertAll(Convert.ToInt32).ToArray();
                             // Distance is capped at 50 edits; anything larger becomes int.MaxValue
                             // and scores -50.
-                            matched[id].SentenceMatch = DamerauLevenshteinDistance(nquery, nq1query, 50);
+                            matched[id].SentenceMatch = DamerauLevenshteinDistance(nquery, nquestion, 50);
 
                             // Similarity is (length - distance) / length, e.g. distance 2 on a
                             // 10-character question gives 0.8.
