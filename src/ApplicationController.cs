@@ -290,15 +290,15 @@ public class ApplicationController : MonoBehaviour
     /// </summary>
     public void FindFAQ(string query)
     {
-        var matchStatus = interactiveController.FindMatchingFAQ(query);
+        var reports = interactiveController.FindMatchingFAQ(query);
 
-        if (matchStatus != null)
+        if (reports != null)
         {
             interactiveController.Stop();
             _viewManager.HideAll();
             errorView.Reset();
             transView.Show();
-            transView.SetTranscript(matchStatus, query);
+            transView.SetTranscript(reports, query);
         }
         else
         {
