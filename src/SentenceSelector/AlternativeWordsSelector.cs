@@ -61,7 +61,8 @@ namespace SentenceSelector
 			// commas, e.g. "go=run,ride" gives ["run","ride"].
 			string[] synonyms = value.Replace('-',' ').Split(new char[] { ',' });
 
-			// haere -> run;ride;move
+			// A key listed again keeps its synonyms and gains the new ones, e.g. go=move then gives
+			// run;ride;move.
 			if (AlternateWords.ContainsKey(key))
 			{
                 List<string> list = new List<string>();
@@ -119,11 +120,11 @@ namespace SentenceSelector
 
                     foreach (char ch in word.ToCharArray())
 					{
-						trie = trie.Addchar(ch, Key);
+						trie = trie.AddChar(ch, Key);
 					}
 
                     //end of the trie for each synonym
-					trie.Addchar('$', Key);
+					trie.AddChar('$', Key);
 				}
 			}
 		}
@@ -248,14 +249,14 @@ namespace SentenceSelector
 			if (count == word.Length)
 			{
 				AlternativeWordsTrie trie = headtrie.Find('$');
-                AlternativeWordsTrie AndChar = headtrie.Find(' ');
+                AlternativeWordsTrie spaceChild = headtrie.Find(' ');
 				if (trie != null)	
 				{
 					result.Status = MatchStatus.Matched;
 					result.MatchedWord = trie.GetMasterWordList();
                     result.lastMatched = headtrie;
 				}
-				else if (AndChar !=null)
+				else if (spaceChild !=null)
 				{
 					result.Status = MatchStatus.MoreMatches;
 					result.lastMatched = headtrie;

@@ -29,7 +29,7 @@ namespace SentenceSelector
 		/// Returns the child for ch, creating it if absent, and always adds masterKey to that
 		/// child's list even when the child already existed.
 		/// </summary>
-		public AlternativeWordsTrie Addchar(char ch, string masterKey)
+		public AlternativeWordsTrie AddChar(char ch, string masterKey)
 		{
 
 			if (!nextChar.ContainsKey(ch))
