@@ -34,7 +34,7 @@ namespace Views
         private Sprite checkedActive;
         private Sprite checkedInactive;
         private Button btnSubmitChoice;
-        private Dictionary<string, List<FAQ>> reports;
+        private Dictionary<string, List<FAQ>> helpQuestions;
         private List<MatchReport> conflict;
         private List<Button> optionButtonList = new List<Button>();
         private Button _activeChoice;
@@ -108,9 +108,9 @@ namespace Views
             if (isHelp)
             {
                 // Help answers are found by searching every heading's list; the first match wins.
-                foreach (var heading in reports.Keys)
+                foreach (var heading in helpQuestions.Keys)
                 {
-                    var report = reports[heading].Find(x => x.QID == _activeChoice.name);
+                    var report = helpQuestions[heading].Find(x => x.QID == _activeChoice.name);
                     if (report != null)
                     {
                         answer = report.Answer;
@@ -227,24 +227,24 @@ namespace Views
             isHelp = true;
             // Help topics are grouped by heading, and each heading's list must have at least one
             // entry, since element 0 is read.
-            reports = SentenceSelector.Selector.Instance(string.Empty).GetHelp();
+            helpQuestions = SentenceSelector.Selector.Instance(string.Empty).GetHelp();
             DeleteChild(questionListView);
             optionButtonList.Clear();
             TranscriptImg.gameObject.SetActive(false);
             InputQueryView.SetActive(false);
             this.Transcript.gameObject.SetActive(false);
             Options.SetActive(true);
-            foreach (var heading in reports.Keys)
+            foreach (var heading in helpQuestions.Keys)
             {
                 var option = GameObject.Instantiate(questionHeaderPrototype.gameObject);
                 // Headers are named "H" so they cannot match a question id.
                 option.name = "H";
-                option.GetComponentInChildren<Text>(true).text = reports[heading][0].Heading;
+                option.GetComponentInChildren<Text>(true).text = helpQuestions[heading][0].Heading;
                 option.GetComponentInChildren<Text>(true).GetComponent<RectTransform>().sizeDelta = new Vector2(555, 30);
                 option.gameObject.transform.SetParent( questionListView.transform);
                 option.gameObject.SetActive(true);
                 option.transform.localScale = new Vector3(1, 1, 1);
-                foreach (var faq in reports[heading])
+                foreach (var faq in helpQuestions[heading])
                 {
                     option = GameObject.Instantiate(questionPrototype.gameObject);
                   
