@@ -60,9 +60,9 @@ public class SpeechToText
     {
         // Encoding runs on the caller's thread; only the request and parsing run on the new
         // thread.
-        Stream wavStream = WaveFormatter.GetAsFlac(source);
+        Stream flacStream = WaveFormatter.GetAsFlac(source);
         Thread transcriptionThread = new Thread(PerformTranscription);
-        transcriptionThread.Start(wavStream);
+        transcriptionThread.Start(flacStream);
     }
     /// <summary>
     /// Runs on a worker thread, so both events fire off Unity's main thread. Failure code 1 means
